@@ -1,0 +1,47 @@
+using UnityEngine;
+
+/// <summary>
+/// Recycles the ground tiles by leapfrogging them above the player and reordering their depth.
+/// </summary>
+public class RoundFlow : MonoBehaviour {
+	public GameObject[] Rounds;
+	private int _tempIndex;
+	private int _tempRoundsLen;
+	public float _offsetY = 5.12f;
+	private Vector3 _tempPos = Vector3.zero;
+	// Use this for initialization
+	void Start () {
+		_tempRoundsLen = Rounds.Length;
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		if (!GameManager.get.isGaming) {
+			return;
+		}
+		// Fires when the player passes the next tile; the current tile is moved three slots ahead
+		// by one offset.
+		if (PlayerManager.get.PlayerPos.y > Rounds[(_tempIndex + 1) % _tempRoundsLen].transform.localPosition.y) {
+			// 把 0 号摆放到 3 号的 上面
+			_tempPos = Rounds[(_tempIndex) % _tempRoundsLen].transform.localPosition;
+			_tempPos.z = GameManager.get.GetShort(_tempPos.y) + 0.01f;
+			Rounds[_tempIndex % _tempRoundsLen].transform.localPosition = _tempPos;
+			// 把 3 号节点放到 下次执行的 0号位置
+			_tempPos.y += _offsetY;
+			_tempPos.z = GameManager.get.GetShort(_tempPos.y) + 0.02f;
+			Rounds[(_tempIndex + 3) % _tempRoundsLen].transform.localPosition = _tempPos;
+
+			// 把 1 号节点 也搞一哈 X/Z 轴位置
+			_tempPos = Rounds[(_tempIndex + 1) % _tempRoundsLen].transform.localPosition;
+			_tempPos.z = GameManager.get.GetShort(_tempPos.y);
+			Rounds[(_tempIndex + 1) % _tempRoundsLen].transform.localPosition = _tempPos;
+			// 把 2 号节点 摆放到 1 号前面去
+			_tempPos = Rounds[(_tempIndex + 2) % _tempRoundsLen].transform.localPosition;
+			_tempPos.z = GameManager.get.GetShort(_tempPos.y) - 0.01f;
+			Rounds[(_tempIndex + 2) % _tempRoundsLen].transform.localPosition = _tempPos;
+
+			// Steps the base index by three, so this assumes the ring holds four tiles.
+			_tempIndex = (_tempIndex + 3) % _tempRoundsLen;
+		}
+	}
+}
