@@ -95,7 +95,7 @@ public class BuletManager : MonoBehaviour
 
 
 
-        }, curActived + 1, increment: false, init: 0, diff: false);
+        }, curActived + 1, isNow: false, firstDelay: 0, isfix: false);
     }
 
     //给出初始化子弹的动效

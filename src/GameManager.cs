@@ -41,6 +41,7 @@ public class GameManager : MonoBehaviour {
         BoolClaw = Claw.GetComponent<_2dxFX_CircleFade>();
         Camera.main.GetComponent<Colorful.GaussianBlur>().Amount = 0.2f;
 
+        UIManager.Instance.pushPanel(UIPanelType.MainPanel);
         GameStart();
     }
 

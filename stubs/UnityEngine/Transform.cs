@@ -1,0 +1,84 @@
+// Stand-in for the engine (not the real UnityEngine): Transform and RectTransform (world = parent's world position + local position).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component
+    {
+        [NonSerialized] internal Transform _parent;
+        [NonSerialized] internal List<Transform> children = new List<Transform>();
+        Vector3 _localPosition;
+        Quaternion _localRotation = Quaternion.identity;
+        Vector3 _localScale = Vector3.one;
+
+        public Vector3 localPosition { get { return _localPosition; } set { _localPosition = value; } }
+        public Quaternion localRotation { get { return _localRotation; } set { _localRotation = value; } }
+        public Vector3 localScale { get { return _localScale; } set { _localScale = value; } }
+
+        public Vector3 position
+        {
+            get { return _parent == null ? _localPosition : _parent.position + _localPosition; }
+            set { _localPosition = _parent == null ? value : value - _parent.position; }
+        }
+        public Quaternion rotation
+        {
+            get { return _parent == null ? _localRotation : _parent.rotation * _localRotation; }
+            set { _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
+        }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } set { _localRotation = Quaternion.Euler(value); } }
+
+        public Transform parent { get { return _parent; } set { SetParent(value); } }
+
+        public void SetParent(Transform parent) { SetParent(parent, true); }
+        public void SetParent(Transform parent, bool worldPositionStays)
+        {
+            Vector3 p = position;
+            Quaternion r = rotation;
+            _parent?.children.Remove(this);
+            _parent = parent;
+            parent?.children.Add(this);
+            if (worldPositionStays) { position = p; rotation = r; }
+        }
+
+        public int childCount { get { return children.Count; } }
+        public Transform GetChild(int index) { return children[index]; }
+
+        // A child name or a path "A/B" below this transform, inactive children included.
+        public Transform Find(string path)
+        {
+            Transform current = this;
+            foreach (string part in path.Split('/'))
+            {
+                current = current.children.Find(c => c.gameObject.name == part);
+                if (current == null) return null;
+            }
+            return current;
+        }
+
+        public void SetSiblingIndex(int index)
+        {
+            if (_parent == null) return;
+            _parent.children.Remove(this);
+            _parent.children.Insert(Math.Clamp(index, 0, _parent.children.Count), this);
+        }
+        public int GetSiblingIndex() { return _parent == null ? 0 : _parent.children.IndexOf(this); }
+
+        public void Translate(Vector3 translation) { position += rotation * translation; }
+    }
+
+    public class RectTransform : Transform
+    {
+        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
+        public Vector2 sizeDelta = new Vector2(100, 100);
+
+        // Offset from the anchors, kept in the local position.
+        public Vector2 anchoredPosition
+        {
+            get { return new Vector2(localPosition.x, localPosition.y); }
+            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+        }
+    }
+}
