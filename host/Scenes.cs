@@ -266,9 +266,9 @@ public static class Scenes
 
         var ground = Obj("Ground").AddComponent<RoundFlow>();
         ground.Rounds = new GameObject[4];
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < 4; i++) // top tile first: RoundFlow moves the last (lowest) one above the first
         {
-            ground.Rounds[i] = Obj("Ground_" + i, ground.transform, null, 0, 5.12f * i);
+            ground.Rounds[i] = Obj("Ground_" + i, ground.transform, null, 0, 5.12f * (3 - i));
             ground.Rounds[i].AddComponent<SpriteRenderer>();
         }
 

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 public class BillingServerManager : Singleton_Normal<BillingServerManager>
 {
 	bool _isWorking = false;
+	// Nothing is ever bought through the stand-in: only code among the tests adds to this.
 	List<string> _owned = new List<string> ();
 	List<Action<string, bool>> _purchaseCalls = new List<Action<string, bool>> ();
 	List<Action<bool>> _restoreCalls = new List<Action<bool>> ();
@@ -23,13 +24,6 @@ public class BillingServerManager : Singleton_Normal<BillingServerManager>
 	public bool IsProductPurchased(string id)
 	{
 		return _owned.Contains (id);
-	}
-
-	// Only the tests call this: nothing is ever bought through the stand-in.
-	public void MarkOwnedForTests(string id)
-	{
-		if (!_owned.Contains (id))
-			_owned.Add (id);
 	}
 
 	public void addPurchaseResulCalFun(Action<string, bool> callback)

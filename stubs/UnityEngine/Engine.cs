@@ -127,7 +127,7 @@ namespace UnityEngine
                 AsyncOperation op = pendingOp;
                 pendingScene = null; pendingOp = null;
                 LoadScene(name);
-                if (op != null) { op.isDone = true; op.progress = 1; }
+                if (op != null) { op.isDone = true; }
             }
         }
 
@@ -293,11 +293,6 @@ namespace UnityEngine
             routines.Add(co);
             Step(co);
             return co;
-        }
-
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (Coroutine co in routines.Where(r => r.owner == owner).ToList()) { co.done = true; routines.Remove(co); }
         }
 
         static bool Ready(object wait)

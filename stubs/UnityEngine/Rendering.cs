@@ -36,17 +36,15 @@ namespace UnityEngine
     {
         public Texture2D texture;
         public Rect rect;
-        public Vector2 pivot;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture == null ? "" : texture.name };
+            return new Sprite { texture = texture, rect = rect, name = texture == null ? "" : texture.name };
         }
     }
 
     public class Texture2D : Object
     {
-        byte[] png;
         public int width { get; private set; }
         public int height { get; private set; }
 
@@ -56,13 +54,10 @@ namespace UnityEngine
         public bool LoadImage(byte[] data)
         {
             if (data == null || data.Length < 24 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') return false;
-            png = data;
             width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
             height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
             return true;
         }
-
-        public byte[] EncodeToPNG() { return png; }
     }
 
     public class TrailRenderer : Component
@@ -75,10 +70,8 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public float speed = 1;
-        // The last trigger set (no animation is played).
-        public string lastTrigger;
 
-        public void SetTrigger(string name) { lastTrigger = name; }
+        public void SetTrigger(string name) { }
         public void SetFloat(string name, float value) { }
     }
 }

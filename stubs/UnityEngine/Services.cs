@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public static class Time
     {
-        static double now, unscaledNow, realNow;
+        static double realNow;
         static float delta, unscaledDelta;
         internal static bool inFixedStep;
 
@@ -19,8 +19,6 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float realtimeSinceStartup { get { return (float)realNow; } }
-        public static float time { get { return (float)now; } }
-        public static float unscaledTime { get { return (float)unscaledNow; } }
         public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
@@ -28,14 +26,12 @@ namespace UnityEngine
             frameCount++;
             unscaledDelta = dt;
             delta = dt * timeScale;
-            now += delta;
-            unscaledNow += dt;
             realNow += dt;
         }
 
         internal static void Reset()
         {
-            now = unscaledNow = realNow = 0;
+            realNow = 0;
             delta = unscaledDelta = 0;
             timeScale = 1;
             fixedDeltaTime = 0.02f;
@@ -205,7 +201,6 @@ namespace UnityEngine
     {
         static readonly HttpClient http = new HttpClient();
 
-        public string url { get; private set; }
         public byte[] bytes { get; private set; } = new byte[0];
         public string error { get; private set; }
         public bool isDone { get; private set; }
@@ -215,14 +210,8 @@ namespace UnityEngine
             get { string s = Encoding.UTF8.GetString(bytes); return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s; }
         }
 
-        public Texture2D texture
-        {
-            get { Texture2D t = new Texture2D(2, 2); t.LoadImage(bytes); return t; }
-        }
-
         public WWW(string url)
         {
-            this.url = url;
             try
             {
                 if (url.StartsWith("file://"))
@@ -247,6 +236,5 @@ namespace UnityEngine
     public class AsyncOperation
     {
         public bool isDone { get; internal set; }
-        public float progress { get; internal set; }
     }
 }
