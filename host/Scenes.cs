@@ -107,37 +107,37 @@ public static class Scenes
         return Prefab(g);
     }
 
-    static GameObject Bullet(ParticleSystem blood)
+    // A shot: body, collider, Bulet of its type with its sprite child SP and impact particles.
+    static Bulet Shot(string name, string tag, int type, ParticleSystem blood)
     {
-        var g = Obj("Bulet", null, "Bulet");
+        var g = Obj(name, null, tag);
         g.AddComponent<Rigidbody2D>();
         g.AddComponent<CircleCollider2D>();
         var b = g.AddComponent<Bulet>();
-        b.type = 1;
+        b.type = type;
         b.SP = Obj("SP", g.transform);
         b.SP.AddComponent<SpriteRenderer>();
+        b.Blood_Green = blood;
+        return b;
+    }
+
+    static GameObject Bullet(ParticleSystem blood)
+    {
+        var b = Shot("Bulet", "Bulet", 1, blood);
         var fire = Obj("Fire");
         fire.AddComponent<SpriteRenderer>();
         fire.AddComponent<Animator>();
         b.FIRE = Prefab(fire);
-        b.Blood_Green = blood;
-        b.TR = g.AddComponent<TrailRenderer>();
+        b.TR = b.gameObject.AddComponent<TrailRenderer>();
         b.CG = new[] { new Gradient(), new Gradient(), new Gradient() };
-        return Prefab(g);
+        return Prefab(b.gameObject);
     }
 
     static GameObject Cannonball(ParticleSystem blood)
     {
-        var g = Obj("CannonBall", null, "Bulet_Zombie");
-        g.AddComponent<Rigidbody2D>();
-        g.AddComponent<CircleCollider2D>();
-        var b = g.AddComponent<Bulet>();
-        b.type = 2;
-        b.SP = Obj("SP", g.transform);
-        b.SP.AddComponent<SpriteRenderer>();
+        var b = Shot("CannonBall", "Bulet_Zombie", 2, blood);
         b.SP.AddComponent<_2dxFX_ColorRGB>();
-        b.Blood_Green = blood;
-        return Prefab(g);
+        return Prefab(b.gameObject);
     }
 
     // Root (tag Zombie, body, collider) / An (animator + death effect) / Body, HitBox (ZombieTrigger); Shade.
