@@ -281,10 +281,8 @@ public static class Scenes
         // ---------- UI ----------
         var canvas = Ui("Canvas", null).transform;
 
-        var mainGO = Ui("MainPanel", canvas);
-        Group(mainGO, 1, true);
-        var main = mainGO.AddComponent<MainPanel>();
-        main.type = UIPanelType.MainPanel;
+        var main = Panel<MainPanel>(canvas, UIPanelType.MainPanel, 1, true);
+        var mainGO = main.gameObject;
         MakeButton("ShootPad", mainGO.transform, main.UpdateFromJoy);
         main.pause = MakeButton("Pause", mainGO.transform, main.OnButtonClick_pause).gameObject;
         main.play = MakeButton("Play", mainGO.transform, main.OnButtonClick_play).gameObject;
@@ -305,10 +303,9 @@ public static class Scenes
         joy.onMoveSpeed.AddListener(main.MoveSpeed);
         joy.onMoveEnd.AddListener(main.MoveOver);
 
-        var uniGO = Ui("UniversalPanel", canvas);
-        Group(uniGO, 0, false).interactable = false; // UniversalPanel turns both on and off
-        var uni = uniGO.AddComponent<UniversalPanel>();
-        uni.type = UIPanelType.UniversalPanel;
+        var uni = Panel<UniversalPanel>(canvas, UIPanelType.UniversalPanel, 0, false);
+        var uniGO = uni.gameObject;
+        uniGO.GetComponent<CanvasGroup>().interactable = false; // UniversalPanel turns both on and off
         uni.bgRT = Ui("Bg", uniGO.transform).GetComponent<RectTransform>();
         uni.ContinuePanel = SubPanel("ContinuePanel", uniGO.transform);
         uni.OverPanel = SubPanel("OverPanel", uniGO.transform);
@@ -326,19 +323,23 @@ public static class Scenes
         uni.YButton = MakeButton("YesButton", buttons.transform, uni.ok);
         uni.NButton = MakeButton("NoButton", buttons.transform, uni.cancel);
 
-        var cpGO = Ui("ContinuePanel", canvas);
-        Group(cpGO, 0, false);
-        var cp = cpGO.AddComponent<ContinuePanel>();
-        cp.type = UIPanelType.ContinuePanel;
-        MakeButton("ContinueOk", cpGO.transform, cp.ok);
-        MakeButton("ContinueCancel", cpGO.transform, cp.cancel);
+        var cp = Panel<ContinuePanel>(canvas, UIPanelType.ContinuePanel, 0, false);
+        MakeButton("ContinueOk", cp.transform, cp.ok);
+        MakeButton("ContinueCancel", cp.transform, cp.cancel);
 
-        var opGO = Ui("OverPanel", canvas);
-        Group(opGO, 0, false);
-        var op = opGO.AddComponent<OverPanel>();
-        op.type = UIPanelType.OverPanel;
-        MakeButton("OverRestart", opGO.transform, op.restart);
-        MakeButton("OverRank", opGO.transform, op.rank);
+        var op = Panel<OverPanel>(canvas, UIPanelType.OverPanel, 0, false);
+        MakeButton("OverRestart", op.transform, op.restart);
+        MakeButton("OverRank", op.transform, op.rank);
+    }
+
+    // A panel UIManager finds as Canvas/<type>: its CanvasGroup and BasePanel.
+    static T Panel<T>(Transform canvas, UIPanelType type, float alpha, bool raycasts) where T : BasePanel
+    {
+        var g = Ui(type.ToString(), canvas);
+        Group(g, alpha, raycasts);
+        var panel = g.AddComponent<T>();
+        panel.type = type;
+        return panel;
     }
 
     static GameObject SubPanel(string name, Transform parent)
