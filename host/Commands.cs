@@ -152,6 +152,7 @@ public static class Commands
         var a = Lookup(p[1]);
         var b = Lookup(p[2], o => o != a); // "collide Bulet(Clone) Bulet(Clone)": two different bullets
         if (a == null || b == null) return Say("no object named " + (a == null ? p[1] : p[2]));
+        if (Time.timeScale == 0) return Say("time is stopped, physics would deliver nothing");
         if (!HasCollider(a.transform, true)) return Say(p[1] + " has no active enabled collider, physics would deliver nothing");
         if (!HasCollider(b.transform, false)) return Say(p[2] + " has no active enabled collider, physics would deliver nothing");
         if (p[0] == "trigger")

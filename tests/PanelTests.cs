@@ -203,6 +203,8 @@ public class PanelTests : GameTest
         Assert.Equal(0f, main.alpha);
         Assert.False(main.blocksRaycasts);
         Assert.Equal(1f, cont.alpha);
+        Run("trigger Zombie_* MainPlayer");
+        Assert.IsType<ContinuePanel>(UIManager.Instance.getCurPanel());
 
         Run("click ContinueOk");
         Assert.Equal(1f, main.alpha);

@@ -142,8 +142,8 @@ public class PlayTests : GameTest
         Assert.Equal(3, BuletManager.get.curBulet);
 
         Run("touch 640 600", "touch 640 500", "collide Bulet(Clone) Bulet(Clone)");
-        Assert.Single(All<Bulet>());
-        Assert.NotNull(Find("EX_Smoke(Clone)"));
+        Assert.Empty(All<Bulet>());
+        Assert.Equal(2, Engine.LiveObjects.Count(g => g.name == "EX_Smoke(Clone)"));
         NoErrors();
     }
 
@@ -255,7 +255,10 @@ public class PlayTests : GameTest
     {
         Game();
         GameManager.get.LIFE = lives;
-        Run("trigger Zombie_* MainPlayer");
+        Run("click Pause", "trigger MainPlayer Zombie_*", "click Play");
+        Assert.Contains("time is stopped, physics would deliver nothing", Out);
+        Assert.Equal(lives, GameManager.get.LIFE);
+        Run("trigger MainPlayer Zombie_*");
         Assert.Equal(0f, Time.timeScale);
         Assert.False(Find("MainPlayer").GetComponent<CapsuleCollider2D>().enabled);
         Assert.False(Sub(panel).activeSelf);

@@ -73,20 +73,31 @@ namespace UnityEngine
 
         public static IEnumerable<GameObject> LiveObjects { get { return objects.Where(g => !g.destroyed && !g.prefab).ToList(); } }
 
+        // As physics gives a contact: to both objects in the same frame.
         public static void DeliverTrigger(GameObject a, GameObject b)
         {
-            Collider2D other = b.GetComponent<Collider2D>();
-            foreach (Component c in a.components.ToArray())
-                if (c is MonoBehaviour && Runs(c)) Invoke(c, "OnTriggerEnter2D", other);
+            foreach (var (self, other) in new[] { (a, b), (b, a) })
+                Send(self, "OnTriggerEnter2D", other.GetComponent<Collider2D>());
         }
 
         public static void DeliverCollision(GameObject a, GameObject b, Vector2 point)
         {
-            Collision2D coll = new Collision2D { gameObject = b, collider = b.GetComponent<Collider2D>(), contacts = new[] { new ContactPoint2D { point = point } } };
-            foreach (Component c in a.components.ToArray())
-                if (c is MonoBehaviour && Runs(c)) Invoke(c, "OnCollisionEnter2D", coll);
-            foreach (Component c in a.components.ToArray())
-                if (c is MonoBehaviour && Runs(c)) Invoke(c, "OnCollisionExit2D", coll);
+            Collision2D withB = Hit(b, point), withA = Hit(a, point);
+            Send(a, "OnCollisionEnter2D", withB);
+            Send(b, "OnCollisionEnter2D", withA);
+            Send(a, "OnCollisionExit2D", withB);
+            Send(b, "OnCollisionExit2D", withA);
+        }
+
+        static Collision2D Hit(GameObject other, Vector2 point)
+        {
+            return new Collision2D { gameObject = other, contacts = new[] { new ContactPoint2D { point = point } } };
+        }
+
+        static void Send(GameObject g, string method, object arg)
+        {
+            foreach (Component c in g.components.ToArray())
+                if (c is MonoBehaviour && Runs(c)) Invoke(c, method, arg);
         }
 
         // ---- frame ----

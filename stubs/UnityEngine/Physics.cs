@@ -34,7 +34,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public GameObject gameObject;
-        public Collider2D collider;
         public ContactPoint2D[] contacts;
         public Transform transform { get { return gameObject.transform; } }
     }
