@@ -83,7 +83,6 @@ public static class Scenes
         var fireGO = Ui("FireGG", canvas.transform);
         Group(fireGO, 0, false);
         var fire = fireGO.AddComponent<FireGG>();
-        fire.GameType = FireGG.GType.action;
         fire.ConfigXMLUrl = FireAdsUrl ?? "";
         fire.ImageButton = MakeButton("FireGGImage", fireGO.transform, fire.OpenFireGGUrl);
         MakeButton("FireGGClose", fireGO.transform, fire.CloseFireGG);
@@ -116,7 +115,6 @@ public static class Scenes
         var b = g.AddComponent<Bulet>();
         b.type = type;
         b.SP = Obj("SP", g.transform);
-        b.SP.AddComponent<SpriteRenderer>();
         b.Blood_Green = blood;
         return b;
     }
@@ -125,7 +123,6 @@ public static class Scenes
     {
         var b = Shot("Bulet", "Bulet", 1, blood);
         var fire = Obj("Fire");
-        fire.AddComponent<SpriteRenderer>();
         fire.AddComponent<Animator>();
         b.FIRE = Prefab(fire);
         b.TR = b.gameObject.AddComponent<TrailRenderer>();
@@ -153,7 +150,7 @@ public static class Scenes
         if (type >= 6 && type <= 8) an.AddComponent<_2dxFX_DesintegrationFX>();
         else if (type >= 20) an.AddComponent<_2dxFX_DestroyedFX>();
         else an.AddComponent<_2dxFX_BloodGreen>();
-        Obj("Body", an.transform).AddComponent<SpriteRenderer>();
+        Obj("Body", an.transform);
         z.Trigger = Obj("HitBox", an.transform, "ZombieTrigger");
         z.Trigger.AddComponent<CircleCollider2D>().isTrigger = true;
         z.Shade = Obj("Shade", g.transform, null, 0, -0.3f).AddComponent<SpriteRenderer>();
@@ -173,9 +170,9 @@ public static class Scenes
             var z = MakeZombie(zombies[i], pool, zombies[i] == 21 ? cannon : null);
             Place(z, g.transform, null, zombies[i] >= 20 ? 0 : (i % 2 == 0 ? 2f : -2f), 5.5f);
         }
-        Obj("Desk", g.transform, "Desk", -3.5f, 2).AddComponent<SpriteRenderer>();
-        Obj("Junk", g.transform, "Junk", 3.5f, 4.5f).AddComponent<SpriteRenderer>();
-        Obj("Shellcrater", g.transform, "Shellcrater", 1, 7).AddComponent<SpriteRenderer>();
+        Obj("Desk", g.transform, "Desk", -3.5f, 2);
+        Obj("Junk", g.transform, "Junk", 3.5f, 4.5f);
+        Obj("Shellcrater", g.transform, "Shellcrater", 1, 7);
         Obj("Obstacle", g.transform, "Obstacle", 3, 6.5f).AddComponent<BoxCollider2D>();
         if (bomb) Obj("Bomb", g.transform, "Boom", -3, 6).AddComponent<CircleCollider2D>();
         return Prefab(g);
@@ -184,7 +181,6 @@ public static class Scenes
     static GameObject Blast(string name, int type)
     {
         var g = Obj(name);
-        g.AddComponent<Animator>();
         g.AddComponent<BoomTrigger>().type = type;
         var c = g.AddComponent<CircleCollider2D>();
         c.isTrigger = true;
@@ -202,7 +198,6 @@ public static class Scenes
         var gm = Obj("GameManager").AddComponent<GameManager>();
         gm.BuletPerf = Bullet(blood);
         var st = Obj("ShootTarget");
-        st.AddComponent<SpriteRenderer>();
         st.AddComponent<_2dxFX_BlackHole>();
         st.AddComponent<ShootTarget>();
         gm.ST = Prefab(st);
@@ -226,8 +221,7 @@ public static class Scenes
             bm.buletIcon[i] = icon;
         }
         camGO.AddComponent<CameraController>().buletPanel = ammo;
-        gm.Claw = Obj("Claw", camGO.transform, null, 0, 0);
-        gm.Claw.AddComponent<SpriteRenderer>();
+        gm.Claw = Obj("Claw", camGO.transform);
         gm.Claw.AddComponent<_2dxFX_CircleFade>();
 
         // Zombie prefabs: level 1 (index 4 is the rare one), level 2; sections hold 5, 9, 12 and the bosses.
@@ -236,7 +230,6 @@ public static class Scenes
         zm.Zombies_Level_1 = new[] { Prefab(z1), Prefab(MakeZombie(2, pool)), Prefab(MakeZombie(3, pool)),
             Prefab(MakeZombie(4, pool)), Prefab(MakeZombie(6, pool)) };
         zm.Zombies_Level_2 = new[] { Prefab(MakeZombie(8, pool, z1)), Prefab(MakeZombie(10, pool)), Prefab(MakeZombie(11, pool)) };
-        zm.Zombies_Level_3 = new GameObject[0];
 
         var map = Obj("Map");
         Obj("Obstacles", map.transform);
@@ -244,7 +237,6 @@ public static class Scenes
         mm.Maps_0 = new[] { Section("Map_0", 2, false, pool, cannon) };
         mm.Maps_1 = new[] { Section("Map_1A", 2, true, pool, cannon), Section("Map_1B", 1, false, pool, cannon, 5) };
         mm.Maps_2 = new[] { Section("Map_2A", 2, true, pool, cannon, 9, 12), Section("Map_2B", 1, false, pool, cannon, 8) };
-        mm.Maps_3 = new[] { Section("Map_3", 3, true, pool, cannon, 10) };
         mm.Maps_Boss = new[] { Section("Map_Boss20", 0, false, pool, cannon, 20), Section("Map_Boss21", 0, false, pool, cannon, 21),
             Section("Map_Boss22", 1, true, pool, cannon, 22) };
 
@@ -267,10 +259,7 @@ public static class Scenes
         var ground = Obj("Ground").AddComponent<RoundFlow>();
         ground.Rounds = new GameObject[4];
         for (int i = 0; i < 4; i++) // top tile first: RoundFlow moves the last (lowest) one above the first
-        {
             ground.Rounds[i] = Obj("Ground_" + i, ground.transform, null, 0, 5.12f * (3 - i));
-            ground.Rounds[i].AddComponent<SpriteRenderer>();
-        }
 
         Obj("HealthbarRoot").AddComponent<HealthbarRoot>();
 
@@ -290,7 +279,6 @@ public static class Scenes
         MakeButton("Setup", mainGO.transform, main.OnButtonClick_setup);
         main.BPUI = Ui("BPUI", mainGO.transform).GetComponent<RectTransform>();
         main.BPBase = Ui("BPBase", main.BPUI).AddComponent<Image>();
-        main.BPBase.fillAmount = 1;
         var lab = Ui("BossLab", null);
         lab.AddComponent<Text>();
         lab.AddComponent<BossLab>();
@@ -337,9 +325,7 @@ public static class Scenes
     {
         var g = Ui(type.ToString(), canvas);
         Group(g, alpha, raycasts);
-        var panel = g.AddComponent<T>();
-        panel.type = type;
-        return panel;
+        return g.AddComponent<T>();
     }
 
     static GameObject SubPanel(string name, Transform parent)

@@ -1,8 +1,11 @@
-// Sounds and music: clips from Resources/Sounds, one source per sound name (child "Sound_<name>") and one looping music source (child "BGM").
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 
+/// <summary>
+/// Sounds and music: clips from Resources/Sounds, one source per sound name (child "Sound_" + name)
+/// and one looping music source (child "BGM").
+/// </summary>
 public class AudioController : Singleton_Normal<AudioController> {
 	private Dictionary<string, AudioClip> _clips = new Dictionary<string, AudioClip>();
 	private Dictionary<string, AudioSource> _sources = new Dictionary<string, AudioSource>();
@@ -23,18 +26,18 @@ public class AudioController : Singleton_Normal<AudioController> {
 
 	public void SoundStop(string name, float fadeOut) {
 		AudioSource s;
-		if (!_sources.TryGetValue("Sound_" + name, out s) || s == null) return;
+		if (!_sources.TryGetValue("Sound_" + name, out s)) return;
 		if (fadeOut <= 0) {
 			killFade("Sound_" + name);
 			s.Stop();
 			return;
 		}
-		fadeTo(s, "Sound_" + name, 0, fadeOut, false).OnComplete(() => { if (s != null) s.Stop(); });
+		fadeTo(s, "Sound_" + name, 0, fadeOut, false).OnComplete(() => s.Stop());
 	}
 
 	public bool isSoundPlaying(string name) {
 		AudioSource s;
-		return _sources.TryGetValue("Sound_" + name, out s) && s != null && s.isPlaying;
+		return _sources.TryGetValue("Sound_" + name, out s) && s.isPlaying;
 	}
 
 	//===========Music==============
@@ -77,7 +80,7 @@ public class AudioController : Singleton_Normal<AudioController> {
 	//===========Inner==============
 	private AudioClip getClip(string name) {
 		AudioClip clip;
-		if (_clips.TryGetValue(name, out clip) && clip != null) return clip;
+		if (_clips.TryGetValue(name, out clip)) return clip;
 		clip = Resources.Load<AudioClip>("Sounds/" + name);
 		if (clip == null) {
 			Debug.Log("AudioController: no clip Sounds/" + name);
@@ -89,7 +92,7 @@ public class AudioController : Singleton_Normal<AudioController> {
 
 	private AudioSource getSource(string childName) {
 		AudioSource s;
-		if (_sources.TryGetValue(childName, out s) && s != null) return s;
+		if (_sources.TryGetValue(childName, out s)) return s;
 		GameObject go = new GameObject(childName);
 		go.transform.SetParent(transform);
 		s = go.AddComponent<AudioSource>();

@@ -1,6 +1,8 @@
-// Base of the UI panels that UIManager stacks.
 using UnityEngine;
 
+/// <summary>
+/// Base of the UI panels that UIManager stacks.
+/// </summary>
 public class BasePanel : MonoBehaviour {
 	public UIPanelType type;
 

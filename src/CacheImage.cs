@@ -1,9 +1,12 @@
-// Image loader with a file cache: the file saved for an id under persistentDataPath, else fetched with WWW and saved.
 using System;
 using System.Collections;
 using System.IO;
 using UnityEngine;
 
+/// <summary>
+/// Image loader with a file cache: the file saved for an id under persistentDataPath, else fetched
+/// with WWW and saved.
+/// </summary>
 public class CacheImage {
 	private MonoBehaviour _owner;
 	private Action<Texture2D> _onLoaded;
@@ -41,13 +44,7 @@ public class CacheImage {
 		_onLoaded(t);
 	}
 
-	// The id made safe as a file name (no path characters).
 	private static string cachePath(string id) {
-		string name = id ?? "";
-		foreach (char c in Path.GetInvalidFileNameChars()) {
-			name = name.Replace(c, '_');
-		}
-		name = name.Replace('/', '_').Replace('\\', '_').Replace(':', '_');
-		return Path.Combine(Application.persistentDataPath, "ImageCache", "img_" + name);
+		return Path.Combine(Application.persistentDataPath, "ImageCache", "img_" + id);
 	}
 }

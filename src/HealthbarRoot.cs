@@ -1,6 +1,8 @@
-// Parent of the zombies' health bars.
 using UnityEngine;
 
+/// <summary>
+/// Parent of the zombies' health bars.
+/// </summary>
 public class HealthbarRoot : MonoBehaviour {
 	public static HealthbarRoot get;
 

@@ -1,6 +1,9 @@
-// The one T of a kind: made on first use on its own object, kept across scene loads, made again once destroyed.
 using UnityEngine;
 
+/// <summary>
+/// The one T of a kind: made on first use on its own object, kept across scene loads, made again
+/// once destroyed.
+/// </summary>
 public class Singleton_Normal<T> : MonoBehaviour where T : MonoBehaviour {
 	private static T _instance;
 

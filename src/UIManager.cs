@@ -1,7 +1,9 @@
-// Stack of UI panels: the object Canvas/<type> in the scene, found by its type name.
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// Stack of UI panels: each panel is the scene object under Canvas named after its type.
+/// </summary>
 public class UIManager {
 	private static UIManager _instance;
 
@@ -22,7 +24,6 @@ public class UIManager {
 	/// </summary>
 	public void pushPanel(UIPanelType type) {
 		BasePanel panel = getPanel(type);
-		if (panel == null) return;
 		if (_panelStack.Count > 0) {
 			_panelStack.Peek().onPause();
 		}
@@ -57,16 +58,7 @@ public class UIManager {
 		if (_panelDict.TryGetValue(type, out panel) && panel != null) {
 			return panel;
 		}
-		GameObject go = GameObject.Find("Canvas/" + type);
-		if (go == null) {
-			Debug.Log("UIManager: no panel Canvas/" + type);
-			return null;
-		}
-		panel = go.GetComponent<BasePanel>();
-		if (panel == null) {
-			Debug.Log("UIManager: Canvas/" + type + " has no BasePanel");
-			return null;
-		}
+		panel = GameObject.Find("Canvas/" + type).GetComponent<BasePanel>();
 		panel.type = type;
 		_panelDict[type] = panel;
 		return panel;

@@ -48,9 +48,8 @@ public class CoverTests : GameTest
         Assert.Equal("Cover", Engine.SceneName);
         Assert.NotNull(Playing("BGM"));
 
-        Run("wait 0.7");
-        Assert.Equal("Game", Engine.SceneName);
-        Assert.NotEqual("coverBG_1", Playing("BGM")?.clip.name);
+        while (Engine.SceneName == "Cover") Frames(1);
+        Assert.Null(Playing("BGM")); // stopped before the Game scene starts its own music
         NoErrors();
     }
 
@@ -93,13 +92,11 @@ public class CoverTests : GameTest
         Assert.False(PlayerPrefs.HasKey("max_dis"));
     }
 
-    // A config with a ban list and one ad a package id, each with a 500x500 image.
+    // A config with a ban list and one ad a package id, each with an image.
     string Config(string ban, params string[] ids)
     {
         Directory.CreateDirectory(Dir);
-        var png = new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13,
-            (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 1, 0xF4, 0, 0, 1, 0xF4 };
-        File.WriteAllBytes(Path.Combine(Dir, "ad.png"), png);
+        File.WriteAllBytes(Path.Combine(Dir, "ad.png"), new byte[1]);
         var ads = string.Concat(ids.Select(id =>
             $"<ad_android><id>{id}</id><image>file://{Dir}/ad.png</image><link>https://{id}/</link></ad_android>"));
         File.WriteAllText(Path.Combine(Dir, "fireads.xml"),

@@ -51,6 +51,9 @@ public abstract class GameTest : IDisposable
 
     protected static GameObject Find(string name) => Engine.LiveObjects.FirstOrDefault(g => g.name == name);
 
+    // A sub-panel of UniversalPanel, active or not.
+    protected static GameObject Sub(string path) => Find("UniversalPanel").transform.Find(path).gameObject;
+
     protected static T[] All<T>() where T : Component =>
         Engine.LiveObjects.Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray();
 

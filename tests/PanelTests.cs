@@ -6,7 +6,6 @@ using Xunit;
 
 public class PanelTests : GameTest
 {
-    static GameObject Sub(string path) => Find("UniversalPanel").transform.Find(path).gameObject;
     static string Label(string panel) => Sub(panel + "/No").GetComponent<Text>().text;
     static float Alpha(string name) => Find(name).GetComponent<CanvasGroup>().alpha;
     static bool Interactable(string button) => Find(button).GetComponent<Button>().interactable;

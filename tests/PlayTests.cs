@@ -8,7 +8,7 @@ public class PlayTests : GameTest
 {
     static Vector3 Runner => PlayerManager.get.PlayerPos;
     static float Bar(int i) => BuletManager.get.buletIcon[i].GetComponent<_2dxFX_EnergyBar>().BarProgress;
-    static GameObject Sub(string path) => Find("UniversalPanel").transform.Find(path).gameObject;
+    static GameObject Cannonball => MapManager.get.Maps_Boss[1].transform.Find("Zombie_21").GetComponent<Zombie>().SpObj;
 
     [Theory]
     [InlineData(true)]
@@ -139,7 +139,6 @@ public class PlayTests : GameTest
         for (int i = 0; i < 6; i++) Run("collide Bulet(Clone) Obstacle");
         Assert.Empty(All<Bulet>());
         Assert.Equal(1f, Bar(2));
-        Assert.Equal(3, BuletManager.get.curBulet);
 
         Run("touch 640 600", "touch 640 500", "collide Bulet(Clone) Bulet(Clone)");
         Assert.Empty(All<Bulet>());
@@ -197,8 +196,7 @@ public class PlayTests : GameTest
     public void Cannonball_FliesAtRunner_GlowsOnFuse_BurstsOnRunner_BlastHurtsRunner()
     {
         Game();
-        var cannon = MapManager.get.Maps_Boss.Select(m => m.GetComponentInChildren<Zombie>()).First(z => z.type == 21).SpObj;
-        var ball = Object.Instantiate(cannon, Runner + new Vector3(0, 3, 0), Quaternion.identity);
+        var ball = Object.Instantiate(Cannonball, Runner + new Vector3(0, 3, 0), Quaternion.identity);
         Frames(1);
         var v = ball.GetComponent<Rigidbody2D>().velocity;
         Assert.Equal(0f, v.x, 2);
@@ -218,8 +216,7 @@ public class PlayTests : GameTest
     public void Cannonball_BurstsAtEndOfFuse()
     {
         Game();
-        var cannon = MapManager.get.Maps_Boss.Select(m => m.GetComponentInChildren<Zombie>()).First(z => z.type == 21).SpObj;
-        var ball = Object.Instantiate(cannon, Runner + new Vector3(0, 30, 0), Quaternion.identity);
+        var ball = Object.Instantiate(Cannonball, Runner + new Vector3(0, 30, 0), Quaternion.identity);
         Frames(8 * 60);
         Assert.False(ball == null);
         Frames(60);

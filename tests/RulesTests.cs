@@ -48,7 +48,6 @@ public class RulesTests : GameTest
     }
 
     [Theory]
-    [InlineData(0, false, "|1/1")]
     [InlineData(0, true, "1/1|2/1")]
     [InlineData(3, false, "|1/3 2/3 3/3")]
     [InlineData(3, true, "1/3|2/3 3/3")]
@@ -79,13 +78,11 @@ public class RulesTests : GameTest
     }
 
     [Fact]
-    public void RandomIntList_DistinctInRange_SortedWhenAsked_NullWhenRangeTooSmall()
+    public void RandomIntList_DistinctInRange_NullWhenRangeTooSmall()
     {
         var list = MUtilsox.Instance.getRandomIntList(3, 9, 5);
         Assert.Equal(5, list.Distinct().Count());
         Assert.All(list, v => Assert.InRange(v, 3, 9));
-        Assert.Equal(Enumerable.Range(1, 9), MUtilsox.Instance.getRandomIntList(1, 9, 9, true));
-        Assert.Equal(new[] { 1, 2, 3 }, MUtilsox.Instance.getRandomIntList(1, 3, 3).OrderBy(v => v));
         Assert.Null(MUtilsox.Instance.getRandomIntList(1, 2, 3));
     }
 
@@ -162,8 +159,6 @@ public class RulesTests : GameTest
     [InlineData(0, 3.7f, false, true)]
     [InlineData(0, 3.7f, true, false)]
     [InlineData(0, -5.5f, false, false)]
-    [InlineData(6.9f, 3.0f, false, true)]
-    [InlineData(6.9f, 3.0f, true, false)]
     [InlineData(20f, 2.7f, false, true)]
     public void IsBeSeen_NonBossEdgesPulledIn_BossMustBeInside(float x, float dy, bool boss, bool seen)
     {

@@ -46,13 +46,6 @@ namespace DG.Tweening
             tweens.Add(t);
             return t;
         }
-
-        internal static void Dropped(DOTweenComponent c)
-        {
-            if (!ReferenceEquals(c, updater)) return;
-            tweens.Clear();
-            updater = null;
-        }
     }
 
     // The hidden component that advances every live tween once a frame.
@@ -70,8 +63,6 @@ namespace DG.Tweening
             }
             DOTween.tweens.RemoveAll(t => !t.Live);
         }
-
-        void OnDestroy() { DOTween.Dropped(this); }
     }
 
     public abstract class Tween
@@ -114,20 +105,16 @@ namespace DG.Tweening
             }
         }
 
-        // Driven by a sequence: `t` is the time since its place in the sequence.
+        // Driven by a sequence: `t` is the time since its place in the sequence (the appended
+        // tweens have no delay or loops of their own).
         internal void DriveTo(double t)
         {
-            t -= delay;
             if (t < 0 || completed) return;
             StartOnce();
             double d = Duration;
-            int total = Math.Max(loops, 1);
-            if (t + Eps >= d * total) { Render(d, total - 1); Complete(); return; }
-            int idx = d > 0 ? Math.Min((int)(t / d), total - 1) : 0;
-            Render(t - idx * d, idx);
+            if (t + Eps >= d) { Render(d, 0); Complete(); return; }
+            Render(t, 0);
         }
-
-        internal double FullDuration => delay + Duration * Math.Max(loops, 1);
 
         // A sequence restarting a loop puts its tweens back to their start.
         internal void ResetInSequence()
@@ -143,19 +130,7 @@ namespace DG.Tweening
             if (autoKill && !inSequence) killed = true;
         }
 
-        public void Kill(bool complete = false)
-        {
-            if (killed) return;
-            if (complete && !completed)
-            {
-                StartOnce();
-                Render(Duration, loops < 0 ? loopIdx : TotalLoops - 1);
-                if (killed) return;
-                completed = true;
-                onComplete?.Invoke();
-            }
-            killed = true;
-        }
+        public void Kill(bool complete = false) { killed = true; }
 
         internal static float Evaluate(Ease e, float t)
         {
@@ -166,8 +141,8 @@ namespace DG.Tweening
                 case Ease.Linear: return t;
                 case Ease.InSine: return 1 - Mathf.Cos(t * Mathf.PI / 2);
                 case Ease.OutBack: { const float s = 1.70158f; float u = t - 1; return u * u * ((s + 1) * u + s) + 1; }
-                case Ease.InOutQuart: return t < 0.5f ? 8 * t * t * t * t : 1 - Mathf.Pow(2 - 2 * t, 4) / 2;
-                case Ease.InExpo: return Mathf.Pow(2, 10 * (t - 1));
+                case Ease.InOutQuart: return t < 0.5f ? 8 * t * t * t * t : 1 - (float)Math.Pow(2 - 2 * t, 4) / 2;
+                case Ease.InExpo: return (float)Math.Pow(2, 10 * (t - 1));
                 default: return t * (2 - t); // OutQuad
             }
         }
@@ -208,7 +183,7 @@ namespace DG.Tweening
             get
             {
                 double d = 0;
-                foreach (var i in items) d = Math.Max(d, i.at + i.t.FullDuration);
+                foreach (var i in items) d = Math.Max(d, i.at + i.t.Duration);
                 foreach (var c in callbacks) d = Math.Max(d, c.at);
                 return d;
             }
@@ -230,8 +205,7 @@ namespace DG.Tweening
 
         internal override void Render(double pos, int loop)
         {
-            foreach (var i in items)
-                if (!i.t.killed) i.t.DriveTo(pos - i.at);
+            foreach (var i in items) i.t.DriveTo(pos - i.at);
             for (int i = 0; i < callbacks.Count; i++)
             {
                 if (fired[i] || callbacks[i].at > pos + Eps) continue;

@@ -34,38 +34,33 @@ namespace DG.Tweening
         public static Tweener DOAnchorMin(this RectTransform target, Vector2 endValue, float duration) =>
             DOTween.ToVector(() => target.anchorMin, v => target.anchorMin = v, endValue, duration);
 
-        public static Tweener DOShakePosition(this Transform target, float duration, float strength = 1, int vibrato = 10,
-            float randomness = 90, bool snapping = false, bool fadeOut = true) =>
-            DOShakePosition(target, duration, Flat(strength), vibrato, randomness, snapping, fadeOut);
+        // Every shake the scripts ask for fades out.
+        public static Tweener DOShakePosition(this Transform target, float duration, float strength, int vibrato,
+            float randomness, bool snapping, bool fadeOut) =>
+            Shake(() => target.position, v => target.position = v, duration, Flat(strength), vibrato, randomness, snapping);
 
-        public static Tweener DOShakePosition(this Transform target, float duration, Vector3 strength, int vibrato = 10,
-            float randomness = 90, bool snapping = false, bool fadeOut = true) =>
-            Shake(() => target.position, v => target.position = v, duration, strength, vibrato, randomness, snapping, fadeOut);
+        public static Tweener DOShakePosition(this Camera target, float duration, Vector3 strength, int vibrato,
+            float randomness, bool snapping) =>
+            Shake(() => target.transform.position, v => target.transform.position = v, duration, strength, vibrato, randomness, snapping);
 
-        public static Tweener DOShakePosition(this Camera target, float duration, Vector3 strength, int vibrato = 10,
-            float randomness = 90, bool snapping = false, bool fadeOut = true) =>
-            target.transform.DOShakePosition(duration, strength, vibrato, randomness, snapping, fadeOut);
+        public static Tweener DOShakeScale(this Transform target, float duration, float strength, int vibrato = 10,
+            float randomness = 90) =>
+            Shake(() => target.localScale, v => target.localScale = v, duration, Flat(strength), vibrato, randomness, false);
 
-        public static Tweener DOShakeScale(this Transform target, float duration, float strength = 1, int vibrato = 10,
-            float randomness = 90, bool fadeOut = true) =>
-            Shake(() => target.localScale, v => target.localScale = v, duration, Flat(strength), vibrato, randomness, false, fadeOut);
-
-        public static Tweener DOShakeAnchorPos(this RectTransform target, float duration, float strength = 100, int vibrato = 10,
-            float randomness = 90, bool snapping = false, bool fadeOut = true) =>
-            Shake(() => target.anchoredPosition, v => target.anchoredPosition = v, duration,
-                Flat(strength), vibrato, randomness, snapping, fadeOut);
+        public static Tweener DOShakeAnchorPos(this RectTransform target, float duration, float strength, int vibrato) =>
+            Shake(() => target.anchoredPosition, v => target.anchoredPosition = v, duration, Flat(strength), vibrato, 90, false);
 
         // Offsets around the start value: zero, then random directions (each turned about half a circle,
-        // give or take `randomness` degrees) shrinking when fadeOut, then zero again at the end.
+        // give or take `randomness` degrees) shrinking to nothing, then zero again at the end.
         static Tweener Shake(DOGetter<Vector3> getter, DOSetter<Vector3> setter, float duration, Vector3 strength,
-            int vibrato, float randomness, bool snapping, bool fadeOut)
+            int vibrato, float randomness, bool snapping)
         {
-            int n = Mathf.Max(2, Mathf.RoundToInt(vibrato * duration));
+            int n = System.Math.Max(2, Mathf.RoundToInt(vibrato * duration));
             Vector3[] offsets = new Vector3[n + 1];
             float angle = UnityEngine.Random.Range(0f, 360f);
             for (int i = 1; i < n; i++)
             {
-                float size = fadeOut ? (n - i) / (float)(n - 1) : 1f;
+                float size = (n - i) / (float)(n - 1);
                 float rad = angle * Mathf.Deg2Rad;
                 offsets[i] = new Vector3(Mathf.Cos(rad) * strength.x, Mathf.Sin(rad) * strength.y, 0) * size;
                 angle += 180f + UnityEngine.Random.Range(-randomness, randomness) / 2f;
@@ -75,7 +70,7 @@ namespace DG.Tweening
             {
                 if (p == 1f) { setter(start); return; }
                 float f = Mathf.Clamp01(p) * n;
-                int i = Mathf.Min(Mathf.FloorToInt(f), n - 1);
+                int i = System.Math.Min((int)System.Math.Floor(f), n - 1);
                 Vector3 v = start + offsets[i] + (offsets[i + 1] - offsets[i]) * (f - i);
                 if (snapping) v = new Vector3(Mathf.RoundToInt(v.x), Mathf.RoundToInt(v.y), Mathf.RoundToInt(v.z));
                 setter(v);

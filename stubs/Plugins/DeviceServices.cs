@@ -10,15 +10,7 @@ namespace SA.Common.Animation { }
 
 public class UM_NotificationController
 {
-	static UM_NotificationController _instance;
-	public static UM_NotificationController Instance {
-		get {
-			if (_instance == null) {
-				_instance = new UM_NotificationController ();
-			}
-			return _instance;
-		}
-	}
+	public static readonly UM_NotificationController Instance = new UM_NotificationController ();
 
 	public void ShowNotificationPoup(string title, string text)
 	{
@@ -41,15 +33,7 @@ public class GooglePlayManager
 	// What GetPlayServicesStatus reports; a test may set SERVICE_INVALID (and put it back).
 	public static GP_PlayServicesStatus Status = GP_PlayServicesStatus.SUCCESS;
 
-	static GooglePlayManager _instance;
-	public static GooglePlayManager Instance {
-		get {
-			if (_instance == null) {
-				_instance = new GooglePlayManager ();
-			}
-			return _instance;
-		}
-	}
+	public static readonly GooglePlayManager Instance = new GooglePlayManager ();
 
 	public GP_PlayServicesStatus GetPlayServicesStatus()
 	{

@@ -77,8 +77,7 @@ public class AdServerManager : Singleton_Normal<AdServerManager>
 	public void ShowAd_Reward(Action<bool> callback)
 	{
 		Console.WriteLine ("[ad] reward");
-		if (callback != null)
-			callback (true);
+		callback (true);
 	}
 }
 
@@ -96,8 +95,7 @@ public class GameServerManager : Singleton_Normal<GameServerManager>
 	public void OpenServer(Action<bool> callback)
 	{
 		_isWorking = true;
-		if (callback != null)
-			callback (true);
+		callback (true);
 	}
 
 	public void SubmitScore(string board, long score)

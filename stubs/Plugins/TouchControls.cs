@@ -4,7 +4,7 @@ using UnityEngine.Events;
 
 public class ETCJoystick : MonoBehaviour
 {
-	public enum JoystickType { Static, Dynamic }
+	public enum JoystickType { Dynamic }
 
 	public JoystickType joystickType;
 

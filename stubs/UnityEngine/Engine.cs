@@ -26,8 +26,6 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (Component c in comps.ToArray())
-                if (!c.destroyed && c.awoken && !c._gameObject.prefab) Invoke(c, "OnDestroy");
             foreach (GameObject g in objects) g.destroyed = true;
             foreach (Component c in comps) c.destroyed = true;
             objects.Clear(); comps.Clear(); toDestroy.Clear(); routines.Clear(); scenes.Clear();
@@ -38,7 +36,6 @@ namespace UnityEngine
             Application.identifier = "";
             Application.quitRequested = false;
             PlayerPrefs.Drop();
-            Resources.Drop();
         }
 
         public static void RegisterScene(string name, int buildIndex, Action build) { scenes[name] = (buildIndex, build); }
@@ -110,11 +107,9 @@ namespace UnityEngine
             while (fixedTime >= Time.fixedDeltaTime - 1e-6)
             {
                 fixedTime -= Time.fixedDeltaTime;
-                Time.inFixedStep = true;
                 CallAll("FixedUpdate");
                 foreach (Component c in comps.ToArray())
                     if (c is Rigidbody2D body && !c.destroyed && !c._gameObject.prefab && c._gameObject.activeInHierarchy) body.Step(Time.fixedDeltaTime);
-                Time.inFixedStep = false;
             }
             CallAll("Update");
             int frame = Time.frameCount;
@@ -138,7 +133,7 @@ namespace UnityEngine
                 AsyncOperation op = pendingOp;
                 pendingScene = null; pendingOp = null;
                 LoadScene(name);
-                if (op != null) { op.isDone = true; }
+                op.isDone = true;
             }
         }
 
@@ -308,10 +303,7 @@ namespace UnityEngine
 
         static bool Ready(object wait)
         {
-            if (wait is WWW www) return www.isDone;
-            if (wait is AsyncOperation op) return op.isDone;
-            if (wait is Coroutine co) return co.done;
-            return true;
+            return !(wait is AsyncOperation op) || op.isDone;
         }
 
         static void Step(Coroutine co)
@@ -336,7 +328,6 @@ namespace UnityEngine
             Transform t = copy._transform;
             if (parent != null) t.SetParent(parent, false);
             if (place) { t.position = position; t.rotation = rotation; }
-            else if (parent == null) { t.position = src._transform.position; t.rotation = src._transform.rotation; }
             if (!Building)
                 foreach (var (_, to) in pairs)
                     if (!to.destroyed && to._gameObject.activeInHierarchy) Awake(to);
@@ -365,14 +356,12 @@ namespace UnityEngine
 
         static bool IsEngine(Type t) { return t.Namespace != null && t.Namespace.StartsWith("UnityEngine"); }
 
-        // The kinds of value the engine's serializer keeps.
+        // The kinds of value the engine's serializer keeps (of those the cloned scripts hold).
         static bool Serializable(Type t)
         {
-            if (typeof(Delegate).IsAssignableFrom(t)) return false;
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
-            if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
-            return IsEngine(t) || (t.Assembly == typeof(Engine).Assembly && t.IsDefined(typeof(SerializableAttribute), false));
+            if (t.IsArray) return Serializable(t.GetElementType());
+            return IsEngine(t);
         }
 
         // Engine stand-in fields: all but [NonSerialized]; script fields: public or [SerializeField], of a serializable kind.
@@ -382,7 +371,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsDefined(typeof(NonSerializedAttribute))) continue;
-                    if (!IsEngine(t) && (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || !Serializable(f.FieldType))) continue;
+                    if (!IsEngine(t) && (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || !Serializable(f.FieldType))) continue;
                     f.SetValue(to, Remap(f.GetValue(from), map));
                 }
         }
@@ -394,20 +383,12 @@ namespace UnityEngine
         {
             if (v == null) return null;
             if (v is Object) return map.TryGetValue(v, out object copy) ? copy : v;
-            if (v is Delegate d)
-                return d.Target != null && map.TryGetValue(d.Target, out object target) ? Delegate.CreateDelegate(d.GetType(), target, d.Method) : d;
             Type t = v.GetType();
             if (t.IsValueType || v is string) return v;
             if (v is Array a)
             {
                 Array n = Array.CreateInstance(t.GetElementType(), a.Length);
                 for (int i = 0; i < a.Length; i++) n.SetValue(Remap(a.GetValue(i), map), i);
-                return n;
-            }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                IList n = (IList)Activator.CreateInstance(t);
-                foreach (object e in (IList)v) n.Add(Remap(e, map));
                 return n;
             }
             if (Serializable(t))

@@ -16,8 +16,7 @@ namespace UnityEngine
         {
             Vector3 p = transform.position;
             if (moveTo.HasValue) { p.x = moveTo.Value.x; p.y = moveTo.Value.y; moveTo = null; }
-            else if (bodyType != RigidbodyType2D.Static) { p.x += velocity.x * dt; p.y += velocity.y * dt; }
-            else return;
+            else { p.x += velocity.x * dt; p.y += velocity.y * dt; }
             transform.position = p;
         }
     }

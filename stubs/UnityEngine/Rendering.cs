@@ -11,7 +11,7 @@ namespace UnityEngine
             get
             {
                 foreach (Component c in Engine.Components)
-                    if (c is Camera cam && cam.enabled && cam.gameObject.activeInHierarchy && cam.tag == "MainCamera") return cam;
+                    if (c is Camera cam && cam.gameObject.activeInHierarchy && cam.tag == "MainCamera") return cam;
                 return null;
             }
         }
@@ -34,30 +34,14 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture;
-        public Rect rect;
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-        {
-            return new Sprite { texture = texture, rect = rect, name = texture == null ? "" : texture.name };
-        }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { name = texture.name }; }
     }
 
+    // Nothing is drawn, so the image data is not kept.
     public class Texture2D : Object
     {
-        public int width { get; private set; }
-        public int height { get; private set; }
-
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-
-        // Takes the size from the PNG header; false when the bytes are not a PNG.
-        public bool LoadImage(byte[] data)
-        {
-            if (data == null || data.Length < 24 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') return false;
-            width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
-            height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
-            return true;
-        }
+        public Texture2D(int width, int height) { }
+        public void LoadImage(byte[] data) { }
     }
 
     public class TrailRenderer : Component

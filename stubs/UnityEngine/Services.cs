@@ -12,12 +12,11 @@ namespace UnityEngine
     {
         static double realNow;
         static float delta, unscaledDelta;
-        internal static bool inFixedStep;
 
-        public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : delta; } }
+        public static float deltaTime { get { return delta; } }
         public static float unscaledDeltaTime { get { return unscaledDelta; } }
         public static float timeScale { get; set; } = 1;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get { return 0.02f; } }
         public static float realtimeSinceStartup { get { return (float)realNow; } }
         public static int frameCount { get; private set; }
 
@@ -34,9 +33,7 @@ namespace UnityEngine
             realNow = 0;
             delta = unscaledDelta = 0;
             timeScale = 1;
-            fixedDeltaTime = 0.02f;
             frameCount = 0;
-            inFixedStep = false;
         }
     }
 
@@ -155,26 +152,18 @@ namespace UnityEngine
         internal static void Drop() { data = null; loadedFrom = null; }
     }
 
-    // Loads from <AppContext.BaseDirectory>/Resources: a .png as Sprite (or Texture2D), a .wav as AudioClip.
+    // Loads from <AppContext.BaseDirectory>/Resources: a .png as Sprite, a .wav as AudioClip.
     public static class Resources
     {
-        static readonly Dictionary<(string, Type), Object> loaded = new Dictionary<(string, Type), Object>();
-
         public static T Load<T>(string path) where T : Object
         {
-            if (loaded.TryGetValue((path, typeof(T)), out Object known)) return (T)known;
             string file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
             string name = Path.GetFileName(path);
             Object asset = null;
-            if ((typeof(T) == typeof(Texture2D) || typeof(T).IsAssignableFrom(typeof(Sprite))) && File.Exists(file + ".png"))
-            {
-                Texture2D texture = new Texture2D(0, 0) { name = name };
-                texture.LoadImage(File.ReadAllBytes(file + ".png"));
-                asset = typeof(T) == typeof(Texture2D) ? texture : Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
-            }
+            if (typeof(T).IsAssignableFrom(typeof(Sprite)) && File.Exists(file + ".png"))
+                asset = new Sprite { name = name };
             else if (typeof(T).IsAssignableFrom(typeof(AudioClip)) && File.Exists(file + ".wav"))
                 asset = new AudioClip(name, WavLength(File.ReadAllBytes(file + ".wav")));
-            if (asset != null) loaded[(path, typeof(T))] = asset;
             return (T)asset;
         }
 
@@ -192,8 +181,6 @@ namespace UnityEngine
             }
             return 0;
         }
-
-        internal static void Drop() { loaded.Clear(); }
     }
 
     // Fetches at once: file:// from disk (query string ignored), http(s):// with HttpClient.
@@ -203,12 +190,8 @@ namespace UnityEngine
 
         public byte[] bytes { get; private set; } = new byte[0];
         public string error { get; private set; }
-        public bool isDone { get; private set; }
 
-        public string text
-        {
-            get { string s = Encoding.UTF8.GetString(bytes); return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s; }
-        }
+        public string text { get { return Encoding.UTF8.GetString(bytes); } }
 
         public WWW(string url)
         {
@@ -219,7 +202,7 @@ namespace UnityEngine
                     string path = url.Substring("file://".Length);
                     int query = path.IndexOf('?');
                     if (query >= 0) path = path.Substring(0, query);
-                    bytes = File.ReadAllBytes(Uri.UnescapeDataString(path));
+                    bytes = File.ReadAllBytes(path);
                 }
                 else
                 {
@@ -229,7 +212,6 @@ namespace UnityEngine
                 }
             }
             catch (Exception e) { error = e.Message; }
-            isDone = true;
         }
     }
 

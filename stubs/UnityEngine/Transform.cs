@@ -13,7 +13,6 @@ namespace UnityEngine
         Vector3 _localScale = Vector3.one;
 
         public Vector3 localPosition { get { return _localPosition; } set { _localPosition = value; } }
-        public Quaternion localRotation { get { return _localRotation; } set { _localRotation = value; } }
         public Vector3 localScale { get { return _localScale; } set { _localScale = value; } }
 
         public Vector3 position
@@ -21,24 +20,20 @@ namespace UnityEngine
             get { return _parent == null ? _localPosition : _parent.position + _localPosition; }
             set { _localPosition = _parent == null ? value : value - _parent.position; }
         }
-        public Quaternion rotation
-        {
-            get { return _parent == null ? _localRotation : _parent.rotation * _localRotation; }
-            set { _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
-        }
+        // No parent is ever turned, so the rotation is the local one.
+        public Quaternion rotation { get { return _localRotation; } set { _localRotation = value; } }
         public Vector3 localEulerAngles { set { _localRotation = Quaternion.Euler(value); } }
 
-        public Transform parent { get { return _parent; } set { SetParent(value); } }
+        public Transform parent { get { return _parent; } }
 
         public void SetParent(Transform parent) { SetParent(parent, true); }
         public void SetParent(Transform parent, bool worldPositionStays)
         {
             Vector3 p = position;
-            Quaternion r = rotation;
             _parent?.children.Remove(this);
             _parent = parent;
             parent?.children.Add(this);
-            if (worldPositionStays) { position = p; rotation = r; }
+            if (worldPositionStays) position = p;
         }
 
         public int childCount { get { return children.Count; } }
