@@ -67,7 +67,7 @@ public static class Commands
 
     static string Pos(Transform t) { return "(" + F(t.position.x) + ", " + F(t.position.y) + ")"; }
 
-    static List<GameObject> Live() { return Engine.LiveObjects.ToList(); }
+    static IEnumerable<GameObject> Live() { return Engine.LiveObjects; } // a fresh list each call
 
     static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 

@@ -73,28 +73,22 @@ namespace UnityEngine
         // As physics gives a contact: to both objects in the same frame.
         public static void DeliverTrigger(GameObject a, GameObject b)
         {
-            foreach (var (self, other) in new[] { (a, b), (b, a) })
-                Send(self, "OnTriggerEnter2D", other.GetComponent<Collider2D>());
+            a.SendMessage("OnTriggerEnter2D", b.GetComponent<Collider2D>());
+            b.SendMessage("OnTriggerEnter2D", a.GetComponent<Collider2D>());
         }
 
         public static void DeliverCollision(GameObject a, GameObject b, Vector2 point)
         {
             Collision2D withB = Hit(b, point), withA = Hit(a, point);
-            Send(a, "OnCollisionEnter2D", withB);
-            Send(b, "OnCollisionEnter2D", withA);
-            Send(a, "OnCollisionExit2D", withB);
-            Send(b, "OnCollisionExit2D", withA);
+            a.SendMessage("OnCollisionEnter2D", withB);
+            b.SendMessage("OnCollisionEnter2D", withA);
+            a.SendMessage("OnCollisionExit2D", withB);
+            b.SendMessage("OnCollisionExit2D", withA);
         }
 
         static Collision2D Hit(GameObject other, Vector2 point)
         {
             return new Collision2D { gameObject = other, contacts = new[] { new ContactPoint2D { point = point } } };
-        }
-
-        static void Send(GameObject g, string method, object arg)
-        {
-            foreach (Component c in g.components.ToArray())
-                if (c is MonoBehaviour && Runs(c)) Invoke(c, method, arg);
         }
 
         // ---- frame ----
