@@ -21,6 +21,7 @@ public class Bulet : MonoBehaviour
     Vector3 _zin = Vector3.zero;
     List<int> _hitedID = new List<int>();
     int _id = -1;
+    Tween _fuse;
     // Start is called before the first frame update
     void Start()
     {
@@ -47,9 +48,9 @@ public class Bulet : MonoBehaviour
             _speedLimit = GameManager.get.CannonSpeed;
             // Fuse: red ramps to 0.8 over 7 s, then 7 yoyo steps of 0.25 s (1.75 s), then Boom,
             // about 8.75 s in total unless it explodes sooner.
-            DOTween.To(() => SP.GetComponent<_2dxFX_ColorRGB>()._ColorR, x => SP.GetComponent<_2dxFX_ColorRGB>()._ColorR = x, 0.8f, 7).SetEase(Ease.InExpo).
+            _fuse = DOTween.To(() => SP.GetComponent<_2dxFX_ColorRGB>()._ColorR, x => SP.GetComponent<_2dxFX_ColorRGB>()._ColorR = x, 0.8f, 7).SetEase(Ease.InExpo).
             OnComplete(delegate{
-                DOTween.To(() => SP.GetComponent<_2dxFX_ColorRGB>()._ColorR, x => SP.GetComponent<_2dxFX_ColorRGB>()._ColorR = x, 0.25f, 0.25f).SetEase(Ease.InSine).
+                _fuse = DOTween.To(() => SP.GetComponent<_2dxFX_ColorRGB>()._ColorR, x => SP.GetComponent<_2dxFX_ColorRGB>()._ColorR = x, 0.25f, 0.25f).SetEase(Ease.InSine).
                 SetLoops(7,LoopType.Yoyo).OnComplete(Boom);
             });
             // Launches straight toward the player's current position at CannonSpeed.
@@ -85,6 +86,11 @@ public class Bulet : MonoBehaviour
     {
 
     }
+    // A cannonball gone before its fuse ends takes its fuse tween with it.
+    void OnDestroy()
+    {
+        if (_fuse != null) _fuse.Kill();
+    }
     private void OnTriggerEnter2D(Collider2D coll)
     {
         if (type == 1)
@@ -106,7 +112,7 @@ public class Bulet : MonoBehaviour
                     {
                         Destroy(_buletFire);
                     });
-                    float _zr = (Mathf.Abs(SP.transform.rotation.z + 180) % 360 > 180 ? -145f : 0f) + UnityEngine.Random.Range(-25f, 25f);
+                    float _zr = (Mathf.Abs(SP.transform.rotation.eulerAngles.z + 180) % 360 > 180 ? -145f : 0f) + UnityEngine.Random.Range(-25f, 25f);
                     Instantiate(Blood_Green, new Vector3(transform.position.x, transform.position.y, coll.transform.parent.parent.transform.position.z - 1.5f), Quaternion.Euler(-45f, 0, _zr));
                 }
             }

@@ -66,16 +66,18 @@ public class PlayerManager : MonoBehaviour {
 			PlayerRunTo(MapManager.get.NextWayPoint());
 		}
 
+		// Stamina steps once a frame: BPJudge updates it on every call.
+		float bpFactor = BPJudge(move);
 		if (!isMove) {
-			PlayerRoot.speed = 0.5f * _moveBase * BPJudge(move);
+			PlayerRoot.speed = 0.5f * _moveBase * bpFactor;
 		} else {
 			PlayerRoot.speed = (move.y > 0.1f ? _moveBase * 0.9f : _moveBase * 0.7f);
 		}
-		PlayerFoot.speed = BPJudge(move) <= 0.05f ? 0 : PlayerRoot.speed;
-		tempPos.x += Mathf.Max(Mathf.Min(move.x * moveSpeed * Time.deltaTime * _moveBase, 0.02f * _moveBase), -0.02f * _moveBase) * BPJudge(move); 
+		PlayerFoot.speed = bpFactor <= 0.05f ? 0 : PlayerRoot.speed;
+		tempPos.x += Mathf.Max(Mathf.Min(move.x * moveSpeed * Time.deltaTime * _moveBase, 0.02f * _moveBase), -0.02f * _moveBase) * bpFactor; 
 		// Adds a constant 0.5 per second upward drift and caps each frame's step at 0.02 times the
 		// speed base, so the runner keeps climbing even with no input.
-		tempPos.y += Mathf.Min((move.y * moveSpeed * Time.deltaTime + 0.5f * Time.deltaTime) * _moveBase, 0.02f * _moveBase) * BPJudge(move);
+		tempPos.y += Mathf.Min((move.y * moveSpeed * Time.deltaTime + 0.5f * Time.deltaTime) * _moveBase, 0.02f * _moveBase) * bpFactor;
 		rigidBody.MovePosition(tempPos);
 
 		// Heading above 120 degrees counts as left and below 60 as right; anything between is

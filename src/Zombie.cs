@@ -377,7 +377,7 @@ public class Zombie : MonoBehaviour {
                 // angled away by _ranDeg.
                 if (GameManager.get.shootCount > _spParamC)
                 {
-                    _spParamC = GameManager.get.ShootTime;
+                    _spParamC = GameManager.get.shootCount;
                     if (Mathf.Abs(GameManager.get.ShootDegree - MUtilsox.Instance.GetDegree2D(GameManager.get.ShootPos, transform.position)) < 15f)
                     {
                         _spParamB = 60f;

@@ -68,10 +68,10 @@ public class PlayTests : GameTest
         Assert.True(Runner.x > start.x + 0.5f);
 
         var bar = Find("BPBase").GetComponent<Image>();
-        Run("joy 0 1", "wait 2");
+        Run("joy 0 1", "wait 6");
         Assert.InRange(bar.fillAmount, 0.3f, 0.8f);
         Assert.Equal(Color.white, bar.color);
-        for (int i = 0; i < 400 && Playing("Sound_NoBP") == null; i++) Frames(1);
+        for (int i = 0; i < 800 && Playing("Sound_NoBP") == null; i++) Frames(1);
         Assert.NotNull(Playing("Sound_NoBP"));
         Assert.True(bar.color.g < 0.5f);
         var y = Runner.y;
@@ -189,6 +189,21 @@ public class PlayTests : GameTest
         Assert.True(z == null);
         Assert.Equal(alive - 1, ZombieManager.get.zombieCount);
         Assert.Equal(0, ZombieManager.get.zombieKill);
+        NoErrors();
+    }
+
+    [Fact]
+    public void ZombieBehaviour_Type11DodgesANewShotAimedAtIt_AfterAShotWhileStunned()
+    {
+        Game();
+        var z = Object.Instantiate(ZombieManager.get.Zombies_Level_2[2], Runner + new Vector3(0, 2, 0), Quaternion.identity).GetComponent<Zombie>();
+        z.Health = 100000;
+        Frames(1);
+        z.Hited(100);
+        Run("touch 100 600", "wait 0.5", "touch 640 600");
+        var body = z.GetComponent<Rigidbody2D>();
+        var toRunner = (Vector2)(Runner - z.transform.position);
+        Assert.True(body.velocity.x * toRunner.x + body.velocity.y * toRunner.y < 0);
         NoErrors();
     }
 

@@ -52,6 +52,19 @@ namespace UnityEngine
         }
         public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
 
+        // The angles that Euler takes back, each in degrees within [0, 360).
+        public Vector3 eulerAngles
+        {
+            get
+            {
+                float ex = (float)Math.Asin(Mathf.Clamp(2 * (w * x - y * z), -1, 1));
+                float ey = Mathf.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y));
+                float ez = Mathf.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z));
+                return new Vector3(Degrees(ex), Degrees(ey), Degrees(ez));
+            }
+        }
+        static float Degrees(float rad) { float d = rad * Mathf.Rad2Deg % 360; return d < 0 ? d + 360 : d; }
+
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
             return new Quaternion(
