@@ -28,7 +28,7 @@ public class BoomTrigger : MonoBehaviour
             }
             if (coll.gameObject.tag == "Boom")
             {
-                ExplosionManager.get.DoExplosion(3, coll.gameObject.transform.position);
+                ExplosionManager.get.DoExplosion(ExplosionManager.ExplosionType_Boom, coll.gameObject.transform.position);
                 Destroy(coll.gameObject);
             }
             if (coll.gameObject.tag == "Bulet_Zombie")

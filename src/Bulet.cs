@@ -159,7 +159,7 @@ public class Bulet : MonoBehaviour
                 }
                 if (coll.gameObject.tag == "Boom")
                 {
-                    ExplosionManager.get.DoExplosion(3, coll.gameObject.transform.position);
+                    ExplosionManager.get.DoExplosion(ExplosionManager.ExplosionType_Boom, coll.gameObject.transform.position);
                     Destroy(coll.gameObject);
                 }
             }
@@ -199,7 +199,7 @@ public class Bulet : MonoBehaviour
     }
     private void Boom()
     {
-        ExplosionManager.get.DoExplosion(2, transform.position);
+        ExplosionManager.get.DoExplosion(ExplosionManager.ExplosionType_CannonBall, transform.position);
         GetComponent<Rigidbody2D>().velocity = Vector2.zero;
         Destroy(gameObject);
     }
@@ -230,7 +230,7 @@ public class Bulet : MonoBehaviour
     }
     public void Smoke()//bulet 交會
     {
-        ExplosionManager.get.DoExplosion(1, transform.position);
+        ExplosionManager.get.DoExplosion(ExplosionManager.ExplosionType_Smoke, transform.position);
         GetComponent<Rigidbody2D>().velocity = Vector2.zero;
         Destroy(gameObject);
     }

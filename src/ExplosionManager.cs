@@ -3,8 +3,7 @@ using UnityEngine;
 public class ExplosionManager : MonoBehaviour
 {
     /// <summary>
-    /// Type ids for DoExplosion. Bulet and BoomTrigger pass these as plain numbers, 1 to 3, so
-    /// changing a value here changes their effects.
+    /// Type ids for DoExplosion.
     /// </summary>
     public const int ExplosionType_Smoke = 1,
         ExplosionType_CannonBall = 2,

@@ -289,7 +289,7 @@ public class GameManager : MonoBehaviour {
         // would not move.
         gameRusme();
         BuletManager.get.initBuletIcon(false);
-        ExplosionManager.get.DoExplosion(4, PlayerManager.get.PlayerPos);
+        ExplosionManager.get.DoExplosion(ExplosionManager.ExplosionType_PlayerReturn, PlayerManager.get.PlayerPos);
     }
 
     //==================

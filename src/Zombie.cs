@@ -431,8 +431,8 @@ public class Zombie : MonoBehaviour {
                 break;
         }
         Vector2 velocity = Vector2.zero;
-        velocity.x = Mathf.Cos(Mathf.PI / 180f * degree) * speed;
-        velocity.y = Mathf.Sin(Mathf.PI / 180f * degree) * speed;
+        velocity.x = Mathf.Cos(Mathf.Deg2Rad * degree) * speed;
+        velocity.y = Mathf.Sin(Mathf.Deg2Rad * degree) * speed;
         GetComponent<Rigidbody2D>().velocity = velocity;
 
         // The cycle restarts only after the full move-plus-gap span has passed.
