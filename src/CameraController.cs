@@ -14,10 +14,10 @@ public class CameraController : MonoBehaviour {
     private float orthographicSize;
     private float devWidth = 9.6f;
     private float devHeight = 6.4f;
-    private Vector3 tempPlayerPos;
+    private Vector3 cameraPos;
 
     void Awake() {
-        tempPlayerPos = gameObject.transform.localPosition;
+        cameraPos = gameObject.transform.localPosition;
         var screenHeight = Screen.height;
         orthographicSize = GetComponent<Camera>().orthographicSize;
         var visibleRatio = ((float)Screen.width / Screen.height);
@@ -66,8 +66,8 @@ public class CameraController : MonoBehaviour {
             return;
         // Max keeps the camera from moving down; it eases toward a point just under half a screen
         // above the player.
-        tempPlayerPos.y = Mathf.Lerp(tempPlayerPos.y, Mathf.Max(tempPlayerPos.y, PlayerManager.get.PlayerPos.y + (devHeight / 2 - 1)), Time.fixedDeltaTime * 1);
-        tempPlayerPos.z = GameManager.get.GetShort(tempPlayerPos.y) - 20;
-        gameObject.transform.localPosition = tempPlayerPos;
+        cameraPos.y = Mathf.Lerp(cameraPos.y, Mathf.Max(cameraPos.y, PlayerManager.get.PlayerPos.y + (devHeight / 2 - 1)), Time.fixedDeltaTime * 1);
+        cameraPos.z = GameManager.get.GetShort(cameraPos.y) - 20;
+        gameObject.transform.localPosition = cameraPos;
     }
 }

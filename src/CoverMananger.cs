@@ -79,10 +79,10 @@ public class CoverMananger : MonoBehaviour
             return;
         isTouched = true;
         mySequence.Kill();
-        Color _glayColor = _lab.color;
-        _glayColor = Color.green;
-        _glayColor.a = 1;
-        _lab.color = _glayColor;
+        Color _labColor = _lab.color;
+        _labColor = Color.green;
+        _labColor.a = 1;
+        _lab.color = _labColor;
         _lab.text = "Loading";
         MUtilsox.Instance.DoBeforeTime(MUtilsox.DefTag, 0.25f, (_count, _max) =>
         {

@@ -82,23 +82,23 @@ public class PlayerManager : MonoBehaviour {
 
 		// Heading above 120 degrees counts as left and below 60 as right; anything between is
 		// center.
-		float tempFloat = MUtilsox.Instance.GetDegree2D(MainPlayer.transform.position, tempPos);
-		float tempDDD = Mathf.Abs(tempFloat);
-		string tackMaxType = "Center";
-		if (tempDDD > 120) {
-			tackMaxType = "Left";
-		} else if (tempDDD < 60) {
-			tackMaxType = "Right";
+		float moveDegree = MUtilsox.Instance.GetDegree2D(MainPlayer.transform.position, tempPos);
+		float absDegree = Mathf.Abs(moveDegree);
+		string moveSide = "Center";
+		if (absDegree > 120) {
+			moveSide = "Left";
+		} else if (absDegree < 60) {
+			moveSide = "Right";
 		}
-		footControl(tackMaxType);
+		footControl(moveSide);
 		// While the shot timer is 12 or less, head and body face the shot direction instead of the
 		// walking direction.
 		if (GameManager.get.ShootTime <= 12) {
-			tempDDD = Mathf.Abs(GameManager.get.ShootDegree);
-			if (tempDDD > 120) {
+			absDegree = Mathf.Abs(GameManager.get.ShootDegree);
+			if (absDegree > 120) {
 				headControl("Left");
 				bodyControl("Left");
-			} else if (tempDDD < 60) {
+			} else if (absDegree < 60) {
 				headControl("Right");
 				bodyControl("Right");
 			} else {
@@ -107,9 +107,9 @@ public class PlayerManager : MonoBehaviour {
 			}
 			rootControl("Shoot");
 		} else {
-			headControl(tackMaxType);
+			headControl(moveSide);
 
-			bodyControl(tackMaxType);
+			bodyControl(moveSide);
 		}
 	}
 

@@ -12,7 +12,7 @@ public class UniversalPanel : BasePanel
     private string _curType;
     private string _tag;
 
-    private bool _t1, _t2;
+    private bool _musicOnOpen, _soundOnOpen;
 
     public CanvasGroup buttonG;
     public RectTransform bgRT;
@@ -224,8 +224,8 @@ public class UniversalPanel : BasePanel
                 NButton.image.sprite = Resources.Load<Sprite>("Images/Game/UI/cancel");
                 // Keep the music and sound flags from when the panel opened. Cancel restores them,
                 // Save keeps the toggled values.
-                _t1 = GameDataManager.gameParam.isMusic;
-                _t2 = GameDataManager.gameParam.isSound;
+                _musicOnOpen = GameDataManager.gameParam.isMusic;
+                _soundOnOpen = GameDataManager.gameParam.isSound;
                 if (GameDataManager.gameParam.isMusic)
                 {
                     SetupPanel.transform.Find("MButton").GetComponent<Button>().image.sprite = Resources.Load<Sprite>("Images/Game/UI/ON"); ;
@@ -381,9 +381,9 @@ public class UniversalPanel : BasePanel
                  {
                      // Music is only restarted or paused if cancelling really changes its state.
                      // SMusic changed only the volume, so undoing it needs a replay or pause.
-                     if (_t1 != GameDataManager.gameParam.isMusic)
+                     if (_musicOnOpen != GameDataManager.gameParam.isMusic)
                      {
-                         GameDataManager.gameParam.isMusic = _t1;
+                         GameDataManager.gameParam.isMusic = _musicOnOpen;
                          if (GameDataManager.gameParam.isMusic)
                          {
                              Singleton_Normal<AudioController>.Instance.BGMReplay();
@@ -397,8 +397,8 @@ public class UniversalPanel : BasePanel
                      
                      // Sound needs no audio call, because the flag is checked each time a sound
                      // plays.
-                     if(_t2 != GameDataManager.gameParam.isSound){
-                         GameDataManager.gameParam.isSound = _t2;
+                     if(_soundOnOpen != GameDataManager.gameParam.isSound){
+                         GameDataManager.gameParam.isSound = _soundOnOpen;
                      }
                      
                      // Close the panel and resume only after the fade ends, so the game does not

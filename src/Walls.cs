@@ -8,11 +8,11 @@ public class Walls : MonoBehaviour
         get = this;
     }
 
-	Vector3 tempPlayerPos;
+	Vector3 wallPos;
 
     void Start()
     {
-        tempPlayerPos = gameObject.transform.localPosition;
+        wallPos = gameObject.transform.localPosition;
     }
 
     void Update()
@@ -23,8 +23,8 @@ public class Walls : MonoBehaviour
             return;
         }
         // Only y follows the camera; x and z keep their Start values.
-        tempPlayerPos.y = Camera.main.transform.localPosition.y;
-        gameObject.transform.localPosition = tempPlayerPos;
+        wallPos.y = Camera.main.transform.localPosition.y;
+        gameObject.transform.localPosition = wallPos;
     }
 
 

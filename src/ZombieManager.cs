@@ -55,10 +55,10 @@ public class ZombieManager : MonoBehaviour {
         if (type < 0) {
             // Index 4 of the level-1 set comes up only when Random.Range(0, 40) gives 0 or 1,
             // about 1 in 20; otherwise one of indices 0 to 3.
-            var temp1 = Random.Range(0, 40) > 1 ? Random.Range(0, 4) : 4;
+            var level1Index = Random.Range(0, 40) > 1 ? Random.Range(0, 4) : 4;
             // Level-2 chance grows with the map level, e.g. level 10 gives 10 in 200, or 5%.
-            var temp2 = Random.Range(0, 200) < MapManager.get.CurLevel ? Zombies_Level_2[Random.Range(0, 3)] : Zombies_Level_1[temp1];
-            Instantiate(temp2, P, Quaternion.identity, GameObject.Find("Zombies").transform);
+            var prefab = Random.Range(0, 200) < MapManager.get.CurLevel ? Zombies_Level_2[Random.Range(0, 3)] : Zombies_Level_1[level1Index];
+            Instantiate(prefab, P, Quaternion.identity, GameObject.Find("Zombies").transform);
         } else if (type >= 20) {
             if (GameDataManager.gameParam.isSound)
                 AudioController.Instance.SoundPlay("boss" + Random.Range(1, 4), Random.Range(0.4f, 0.5f), Random.Range(0.8f, 1.2f), 0);
