@@ -99,7 +99,7 @@ public class Bulet : MonoBehaviour
             {
                 // The trigger collider sits two levels below the object that holds Zombie.
                 Zombie _z = coll.transform.parent.parent.gameObject.GetComponent<Zombie>();
-                if (_hitedID.Find(x => (x.Equals(_z.ID))) == 0)
+                if (_hitedID.Find(x => x.Equals(_z.ID)) == 0)
                 {
                     // Stops one bullet from damaging the same zombie twice in a single flight
                     // segment. The list is cleared on each counted bounce.

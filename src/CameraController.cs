@@ -18,7 +18,6 @@ public class CameraController : MonoBehaviour {
 
     void Awake() {
         cameraPos = gameObject.transform.localPosition;
-        var screenHeight = Screen.height;
         orthographicSize = GetComponent<Camera>().orthographicSize;
         var visibleRatio = ((float)Screen.width / Screen.height);
         var visibleRatio_Int = visibleRatio > 0 ? visibleRatio : 1f / visibleRatio;
@@ -66,7 +65,7 @@ public class CameraController : MonoBehaviour {
             return;
         // Max keeps the camera from moving down; it eases toward a point just under half a screen
         // above the player.
-        cameraPos.y = Mathf.Lerp(cameraPos.y, Mathf.Max(cameraPos.y, PlayerManager.get.PlayerPos.y + (devHeight / 2 - 1)), Time.fixedDeltaTime * 1);
+        cameraPos.y = Mathf.Lerp(cameraPos.y, Mathf.Max(cameraPos.y, PlayerManager.get.PlayerPos.y + (devHeight / 2 - 1)), Time.fixedDeltaTime);
         cameraPos.z = GameManager.get.GetShort(cameraPos.y) - 20;
         gameObject.transform.localPosition = cameraPos;
     }

@@ -79,8 +79,7 @@ public class CoverMananger : MonoBehaviour
             return;
         isTouched = true;
         mySequence.Kill();
-        Color _labColor = _lab.color;
-        _labColor = Color.green;
+        Color _labColor = Color.green;
         _labColor.a = 1;
         _lab.color = _labColor;
         _lab.text = "Loading";

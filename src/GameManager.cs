@@ -191,12 +191,9 @@ public class GameManager : MonoBehaviour {
     }
 
     public float GetShort(float y) {
-        float _short = 0;
-
         // Maps world y to a small depth offset so sprites lower on screen sit nearer the camera; y
         // = 5 gives 0, y = 0 gives -0.005, y = 10 gives 0.005.
-        _short = (y - 5) / 1000f;
-        return _short;
+        return (y - 5) / 1000f;
     }
 
     public bool isBeSeen(Vector2 P, bool isBoss) {

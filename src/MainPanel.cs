@@ -109,7 +109,7 @@ public class MainPanel : BasePanel
     /*射击部分*/
     public void UpdateFromJoy()
     {
-        if (!(GameManager.get.isGaming))
+        if (!GameManager.get.isGaming)
         {
             return;
         }

@@ -93,7 +93,7 @@ public class MapManager : MonoBehaviour {
 					}
 				}
 			}
-			GameObject tempMap = Instantiate(TempPref, new Vector3(0, tempY + 1, 0), Quaternion.identity, GameObject.Find("Map/Obstacles").transform) as GameObject;
+			GameObject tempMap = Instantiate(TempPref, new Vector3(0, tempY + 1, 0), Quaternion.identity, GameObject.Find("Map/Obstacles").transform);
 			addWayFromMap(tempMap);
 			_curMaps.Add(tempMap);
 			// Once three sections exist the oldest is destroyed, so two stay alive.
@@ -153,19 +153,19 @@ public class MapManager : MonoBehaviour {
 					tempMap.transform.GetChild(i).transform.position = tempPos;
 					break;
 				case "Desk":
-					Vector3 tempPos1 = tempMap.transform.GetChild(i).transform.position;
-					tempPos1.z = GameManager.get.GetShort(tempPos1.y) + tempPos1.z;
-					tempMap.transform.GetChild(i).transform.position = tempPos1;
+					tempPos = tempMap.transform.GetChild(i).transform.position;
+					tempPos.z = GameManager.get.GetShort(tempPos.y) + tempPos.z;
+					tempMap.transform.GetChild(i).transform.position = tempPos;
 					break;
 				case "Junk":
-					Vector3 tempPos2 = tempMap.transform.GetChild(i).transform.position;
-					tempPos2.z = GameManager.get.GetShort(tempPos2.y) + tempPos2.z;
-					tempMap.transform.GetChild(i).transform.position = tempPos2;
+					tempPos = tempMap.transform.GetChild(i).transform.position;
+					tempPos.z = GameManager.get.GetShort(tempPos.y) + tempPos.z;
+					tempMap.transform.GetChild(i).transform.position = tempPos;
 					break;
 				default:
-					Vector3 tempPos3 = tempMap.transform.GetChild(i).transform.position;
-					tempPos3.z = GameManager.get.GetShort(tempPos3.y) - 1;
-					tempMap.transform.GetChild(i).transform.position = tempPos3;
+					tempPos = tempMap.transform.GetChild(i).transform.position;
+					tempPos.z = GameManager.get.GetShort(tempPos.y) - 1;
+					tempMap.transform.GetChild(i).transform.position = tempPos;
 					break;
 			}
 		}

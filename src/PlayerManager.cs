@@ -4,7 +4,7 @@ public class PlayerManager : MonoBehaviour {
 	public static PlayerManager get;
 	public GameObject MainPlayer;
 	public float moveSpeed = 8;
-	public Vector2 move = new Vector3(0, 0, 0);
+	public Vector2 move = new Vector2(0, 0);
 	public bool isMove;
 
 	public Animator PlayerRoot;
@@ -171,7 +171,6 @@ public class PlayerManager : MonoBehaviour {
 	/// it also sets root animation triggers.
 	/// </summary>
 	public float BPJudge(Vector2 m) {
-		float f = 1;
 		if (!isMove || isTired) {
 			curBP += BPSpeed;
 		}
@@ -189,11 +188,10 @@ public class PlayerManager : MonoBehaviour {
 			}
 		} else if (curBP >= 25) {
 			// Always clears tired once stamina is back to 25 or more.
-			isTired = isTired == false ? false : false;
+			isTired = false;
 		}
 		if (isTired) {
-			f = 0.05f;
-			return f;
+			return 0.05f;
 		}
 		if (isMove) {
 			rootControl("Run");
@@ -207,6 +205,6 @@ public class PlayerManager : MonoBehaviour {
 		}
 		
 		
-		return f;
+		return 1;
 	}
 }

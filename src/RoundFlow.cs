@@ -23,7 +23,7 @@ public class RoundFlow : MonoBehaviour {
 		// by one offset.
 		if (PlayerManager.get.PlayerPos.y > Rounds[(_baseIndex + 1) % _roundsLen].transform.localPosition.y) {
 			// 把 0 号摆放到 3 号的 上面
-			_tempPos = Rounds[(_baseIndex) % _roundsLen].transform.localPosition;
+			_tempPos = Rounds[_baseIndex % _roundsLen].transform.localPosition;
 			_tempPos.z = GameManager.get.GetShort(_tempPos.y) + 0.01f;
 			Rounds[_baseIndex % _roundsLen].transform.localPosition = _tempPos;
 			// 把 3 号节点放到 下次执行的 0号位置

@@ -188,10 +188,10 @@ public class UniversalPanel : BasePanel
                 GameDataManager.Instance.writeData();
 
                 OverPanel.transform.Find("No").GetComponent<Text>().text =
-                     (GameDataManager.gameParam.max_zombie.ToString()
+                     GameDataManager.gameParam.max_zombie.ToString()
                         + "\n" + GameDataManager.gameParam.max_boss.ToString()
                         + "\n" + GameDataManager.gameParam.max_dis.ToString() + "m"
-                        + "\n" + GameDataManager.gameParam.max_time.ToString() + "s").ToString();
+                        + "\n" + GameDataManager.gameParam.max_time.ToString() + "s";
                 
                 Singleton_Normal<AudioController>.Instance.SoundStop("BOSSbg",1.5f);
                 
@@ -228,20 +228,20 @@ public class UniversalPanel : BasePanel
                 _soundOnOpen = GameDataManager.gameParam.isSound;
                 if (GameDataManager.gameParam.isMusic)
                 {
-                    SetupPanel.transform.Find("MButton").GetComponent<Button>().image.sprite = Resources.Load<Sprite>("Images/Game/UI/ON"); ;
+                    SetupPanel.transform.Find("MButton").GetComponent<Button>().image.sprite = Resources.Load<Sprite>("Images/Game/UI/ON");
                 }
                 else
                 {
-                    SetupPanel.transform.Find("MButton").GetComponent<Button>().image.sprite = Resources.Load<Sprite>("Images/Game/UI/OFF"); ;
+                    SetupPanel.transform.Find("MButton").GetComponent<Button>().image.sprite = Resources.Load<Sprite>("Images/Game/UI/OFF");
                 }
 
                 if (GameDataManager.gameParam.isSound)
                 {
-                    SetupPanel.transform.Find("SButton").GetComponent<Button>().image.sprite = Resources.Load<Sprite>("Images/Game/UI/ON"); ;
+                    SetupPanel.transform.Find("SButton").GetComponent<Button>().image.sprite = Resources.Load<Sprite>("Images/Game/UI/ON");
                 }
                 else
                 {
-                    SetupPanel.transform.Find("SButton").GetComponent<Button>().image.sprite = Resources.Load<Sprite>("Images/Game/UI/OFF"); ;
+                    SetupPanel.transform.Find("SButton").GetComponent<Button>().image.sprite = Resources.Load<Sprite>("Images/Game/UI/OFF");
                 }
 
                 // Remove-ads and restore can only be pressed while ads are still shown. After a
@@ -485,11 +485,11 @@ public class UniversalPanel : BasePanel
         if (GameDataManager.gameParam.isSound)
         {
             Singleton_Normal<AudioController>.Instance.SoundPlay("punkbutton",0.85f);
-            SetupPanel.transform.Find("SButton").GetComponent<Button>().image.sprite = Resources.Load<Sprite>("Images/Game/UI/ON"); ;
+            SetupPanel.transform.Find("SButton").GetComponent<Button>().image.sprite = Resources.Load<Sprite>("Images/Game/UI/ON");
         }
         else
         {
-            SetupPanel.transform.Find("SButton").GetComponent<Button>().image.sprite = Resources.Load<Sprite>("Images/Game/UI/OFF"); ;
+            SetupPanel.transform.Find("SButton").GetComponent<Button>().image.sprite = Resources.Load<Sprite>("Images/Game/UI/OFF");
         }
     }
     /// <summary>
@@ -507,12 +507,12 @@ public class UniversalPanel : BasePanel
 
         if (GameDataManager.gameParam.isMusic)
         {
-            SetupPanel.transform.Find("MButton").GetComponent<Button>().image.sprite = Resources.Load<Sprite>("Images/Game/UI/ON"); ;
+            SetupPanel.transform.Find("MButton").GetComponent<Button>().image.sprite = Resources.Load<Sprite>("Images/Game/UI/ON");
             Singleton_Normal<AudioController>.Instance.BGMSetVolume(1);
         }
         else
         {
-            SetupPanel.transform.Find("MButton").GetComponent<Button>().image.sprite = Resources.Load<Sprite>("Images/Game/UI/OFF"); ;
+            SetupPanel.transform.Find("MButton").GetComponent<Button>().image.sprite = Resources.Load<Sprite>("Images/Game/UI/OFF");
             Singleton_Normal<AudioController>.Instance.BGMSetVolume(0);
             Singleton_Normal<AudioController>.Instance.SoundStop("BOSSbg",0);
         }

@@ -34,7 +34,7 @@ public class Zombie : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         // The ID is taken from the manager once at Start and exposed read-only through ID.
-        _id = (ZombieManager.get.zombieID);
+        _id = ZombieManager.get.zombieID;
 		
 		if(An != null)
         {

@@ -160,8 +160,7 @@ public class ZombieManager : MonoBehaviour {
     /// </summary>
     /// <returns></returns>
     public bool hasBoss() {
-        var temp = _bossArr.Count > 0;
-        return temp;
+        return _bossArr.Count > 0;
     }
     #endregion
 }
